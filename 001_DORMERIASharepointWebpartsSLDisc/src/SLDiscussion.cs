@@ -155,11 +155,11 @@ namespace DORMERIA.Sharepoint.Webparts.SLDiscussion
             // component sit on it.
             bool cssRegistered = cs.IsClientScriptIncludeRegistered("sl_javascript");
             if (!cssRegistered)
-                cs.RegisterClientScriptInclude(this.GetType(), "sl_javascript", "/_LAYOUTS/SL3/Silverlight.js");
+                cs.RegisterClientScriptInclude("sl_javascript", "/_LAYOUTS/SL3/Silverlight.js");
 
             cssRegistered = cs.IsClientScriptIncludeRegistered("spsl_javascript");
             if (!cssRegistered)
-                cs.RegisterClientScriptInclude(this.GetType(), "spsl_javascript", "/_LAYOUTS/SL3/SpSilverlight.js");
+                cs.RegisterClientScriptInclude("spsl_javascript", "/_LAYOUTS/SL3/SpSilverlight.js");
         }
 
         #endregion

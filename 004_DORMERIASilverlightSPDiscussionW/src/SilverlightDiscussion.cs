@@ -269,12 +269,12 @@ namespace DORMERIA.Silverlight.SPDiscussion.Web
             // one script tag.
             if (!cs.IsClientScriptIncludeRegistered("sl_javascript"))
                 // Add the Silverlight JavaScript to the client resources.
-                cs.RegisterClientScriptInclude(this.GetType(), "sl_javascript",
+                cs.RegisterClientScriptInclude("sl_javascript",
                               "/_LAYOUTS/SL3/Silverlight.js");
 
             // The createSL call in the emitted markup depends on this script being loaded.
             if (!cs.IsClientScriptIncludeRegistered("spsl_javascript"))
-                cs.RegisterClientScriptInclude(this.GetType(), "spsl_javascript",
+                cs.RegisterClientScriptInclude("spsl_javascript",
                     "/_LAYOUTS/SL3/SpSilverlight.js");
 
         }
