@@ -16,9 +16,15 @@ namespace DORMERIA.Tests
         }
     }
 
-    public class WebPartTests : IClassFixture<Sites>
+    [CollectionDefinition("Sites")]
+    public class SitesCollection : ICollectionFixture<Sites>
     {
-        private const string ListID = "a3c1e7d2-4b5f-4e8a-9d6c-1f2b3c4d5e6f";
+    }
+
+    [Collection("Sites")]
+    public class WebPartTests
+    {
+        public const string ListID = "a3c1e7d2-4b5f-4e8a-9d6c-1f2b3c4d5e6f";
         private readonly Sites sites;
 
         public WebPartTests(Sites sites)

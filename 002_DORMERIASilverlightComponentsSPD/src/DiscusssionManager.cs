@@ -306,7 +306,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                 {
                     Author = new Person(item.Attribute("ows_Author").Value),
                     Title = null,
-                    DiscussionLastUpdated = item.Attribute("ows_DiscussionLastUpdated") == null ? (DateTime?)null : Convert.ToDateTime(item.Attribute("ows_DiscussionLastUpdated").Value),
+                    DiscussionLastUpdated = item.Attribute("ows_Created") == null ? (DateTime?)null : Convert.ToDateTime(item.Attribute("ows_Created").Value),
                     ItemChildCount = GetSPFieldNumeric(item.Attribute("ows_ItemChildCount").Value),
                     ID = Convert.ToInt32(item.Attribute("ows_ID").Value),
                     Body = item.Attribute("ows_Body").Value,

@@ -109,7 +109,7 @@ namespace SharePoint.Server
                 case "Body":
                     return (string)item.Attribute("Body");
                 case "Author":
-                    return item.Attribute("AuthorID") + ";#" + item.Attribute("Author");
+                    return (string)item.Attribute("AuthorID") + ";#" + (string)item.Attribute("Author");
                 case "Created":
                     return Date((DateTime)item.Attribute("Created"), utc);
                 case "DiscussionLastUpdated":
