@@ -21,11 +21,21 @@ namespace DORMERIA.Tests
             probe.Stop();
             Url = "http://127.0.0.1:" + port + "/";
 
-            string exe = typeof(SharePointServer).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
-                .Single(a => a.Key == "SharePointServer").Value;
-            string arguments = "\"" + exe + "\" " + port + (siteData == null ? "" : " \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, siteData) + "\"");
-            process = Process.Start(new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            process = Start("SharePointServer", port + (siteData == null ? "" : " \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, siteData) + "\""));
             process.StandardOutput.ReadLine();
+        }
+
+        /// <summary>Starts one of the stand-ins' programs, as its assembly metadata names it, under Mono.</summary>
+        public static Process Start(string program, string arguments)
+        {
+            string exe = typeof(SharePointServer).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
+                .Single(a => a.Key == program).Value;
+            return Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
         }
 
         public string Url { get; private set; }

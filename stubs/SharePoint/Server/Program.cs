@@ -51,6 +51,11 @@ namespace SharePoint.Server
                     response.ContentType = "text/xml; charset=utf-8";
                     response.StatusCode = lists.Answer(context.Request, out body);
                 }
+                else if (path.StartsWith("/_layouts/", StringComparison.OrdinalIgnoreCase))
+                {
+                    response.ContentType = "text/javascript";
+                    body = File.ReadAllText(Path.Combine(Site, "_LAYOUTS", path.Substring("/_layouts/".Length)));
+                }
                 else
                 {
                     response.ContentType = "text/html; charset=utf-8";

@@ -57,7 +57,8 @@ namespace System.Windows
         {
             Type type = target.GetType();
             FrameworkElement framework = target as FrameworkElement;
-            foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration && a.Name != X + "Class"))
+            // Attached properties (Canvas.Top) only place the element: layout is not computed.
+            foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration && a.Name != X + "Class" && !a.Name.LocalName.Contains('.')))
             {
                 if (attribute.Name == X + "Name")
                 {
