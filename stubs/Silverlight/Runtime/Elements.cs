@@ -31,13 +31,10 @@ namespace System.Windows
 
     public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
     {
-        public RoutedPropertyChangedEventArgs(T oldValue, T newValue)
+        public RoutedPropertyChangedEventArgs(T newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
-
-        public T OldValue { get; private set; }
 
         public T NewValue { get; private set; }
     }
@@ -134,15 +131,6 @@ namespace System.Windows.Data
 {
     public class Binding
     {
-        public Binding()
-        {
-        }
-
-        public Binding(string path)
-        {
-            Path = path;
-        }
-
         public string Path { get; set; }
 
         public string ElementName { get; set; }
@@ -206,15 +194,6 @@ namespace System.Windows.Controls
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-
-        public IList RemovedItems { get; private set; }
-
-        public IList AddedItems { get; private set; }
     }
 
     public class DataGrid : Control
@@ -229,10 +208,9 @@ namespace System.Windows.Controls
             get { return selectedItem; }
             set
             {
-                object old = selectedItem;
                 selectedItem = value;
                 Root.UpdateBindings();
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(new[] { old }, new[] { value }));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             }
         }
 
@@ -253,9 +231,8 @@ namespace System.Windows.Controls
             get { return selectedItem; }
             set
             {
-                object old = selectedItem;
                 selectedItem = value;
-                SelectedItemChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(old, value));
+                SelectedItemChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(value));
             }
         }
 
