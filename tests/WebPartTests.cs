@@ -58,6 +58,11 @@ namespace DORMERIA.Tests
             Assert.Contains("createSL('slhost2', null, null, '/_layouts/SilverlightDiscussion/DORMERIA.Silverlight.SPDiscussion.xap', 'listid=" + ListID + ",messagecontrolname=msgdiv2');", part);
             Assert.Contains("<div id=\"msgdiv2\"", part);
 
+            part = Part(sites.Shipped.Get("new-part.aspx"), "SilverlightDiscussion1");
+            Assert.Contains("<div id=\"slhost\"", part);
+            Assert.Contains("createSL('slhost', null, null, '/_layouts/SilverlightDiscussion/DORMERIA.Silverlight.SPDiscussion.xap', 'listid=" + ListID + ",messagecontrolname=msgdiv');", part);
+            Assert.Contains("<div id=\"msgdiv\"", part);
+
             Assert.Equal("Object reference not set to an instance of an object", Part(sites.WithoutList.Get("default.aspx"), "SilverlightDiscussion1"));
         }
 

@@ -89,7 +89,7 @@ namespace DORMERIA.Sharepoint.Webparts.SLDiscussion
         [WebBrowsable(true)]
         [WebDisplayName("Message Control Name")]
         [WebDescription("The Name of the MessageControl")]
-        public string MessageControlName { get; set; }
+        public string MessageControlName { get; set; } = "msgdiv";
         /// <summary>
         /// The height of the message area window in pixels
         /// </summary>
@@ -112,7 +112,7 @@ namespace DORMERIA.Sharepoint.Webparts.SLDiscussion
 
         private bool _error = false;
         private string discussionListName = null;
-        private string SLName;
+        private string SLName = "slhost";
 
         #endregion
 

@@ -577,7 +577,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                 get { return thread; }
                 set { thread = value;
                 if (PropertyChanged != null)
-                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Threading"));
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Thread"));
                 }
             }
             
@@ -599,7 +599,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                 {
                     fileRef = value;
                     if (PropertyChanged != null)
-                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Messages"));
+                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("FileRef"));
                 }
             }
 
@@ -795,7 +795,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                 {
                     thread = value;
                     if (PropertyChanged != null)
-                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Threading"));
+                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Thread"));
                 }
             }
 
@@ -817,7 +817,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                 {
                     fileRef = value;
                     if (PropertyChanged != null)
-                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Messages"));
+                        PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("FileRef"));
                 }
             }
 

@@ -45,7 +45,7 @@ namespace DORMERIA.Silverlight.SPDiscussion.Web
                 discussionListName = value;
             }
         }
-        string slcontrolname;
+        string slcontrolname = "slhost";
         [WebDescription("The Name of the Silverlight control")]
         [Personalizable(PersonalizationScope.Shared)]
         [WebBrowsable(true)]
@@ -104,7 +104,7 @@ namespace DORMERIA.Silverlight.SPDiscussion.Web
                 discussionthreadwidth = value;
             }
         }
-        string messagecontrolname;
+        string messagecontrolname = "msgdiv";
 
         [WebDescription("The Name of the MessageControl")]
         [Personalizable(PersonalizationScope.Shared)]

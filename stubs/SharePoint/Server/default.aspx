@@ -6,7 +6,7 @@
 <head runat="server"><title>Team Site</title></head>
 <body>
 <form id="form1" runat="server">
-  <sl:SLDiscussion ID="SLDiscussion1" runat="server" DiscussionListName="Team Discussion" SLControlName="slhost" MessageControlName="msgdiv" />
+  <sl:SLDiscussion ID="SLDiscussion1" runat="server" DiscussionListName="Team Discussion" />
   <sd:SilverlightDiscussion ID="SilverlightDiscussion1" runat="server" DiscussionListName="Team Discussion" SLControlName="slhost2" MessageControlName="msgdiv2" />
 </form>
 </body>
