@@ -153,12 +153,12 @@ namespace DORMERIA.Sharepoint.Webparts.SLDiscussion
             ClientScriptManager cs = Page.ClientScript;
             // The include is registered only once per page, even when several instances of this
             // component sit on it.
-            bool cssRegistered = cs.IsClientScriptIncludeRegistered("sl_javascript");
-            if (!cssRegistered)
+            bool scriptRegistered = cs.IsClientScriptIncludeRegistered("sl_javascript");
+            if (!scriptRegistered)
                 cs.RegisterClientScriptInclude("sl_javascript", "/_LAYOUTS/SL3/Silverlight.js");
 
-            cssRegistered = cs.IsClientScriptIncludeRegistered("spsl_javascript");
-            if (!cssRegistered)
+            scriptRegistered = cs.IsClientScriptIncludeRegistered("spsl_javascript");
+            if (!scriptRegistered)
                 cs.RegisterClientScriptInclude("spsl_javascript", "/_LAYOUTS/SL3/SpSilverlight.js");
         }
 
@@ -182,7 +182,7 @@ namespace DORMERIA.Sharepoint.Webparts.SLDiscussion
                     // message div.
                     string htm = string.Format(html,
                         HttpUtility.HtmlAttributeEncode(SLControlName),
-                        EncodeScriptString(listID.ToString()),
+                        EncodeScriptString(listID),
                         HttpUtility.HtmlAttributeEncode(MessageControlName),
                         EncodeScriptString(SLControlName),
                         EncodeScriptString(MessageControlName));

@@ -103,7 +103,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
 
             // Result rows from the Lists service live in this rowset namespace, so matching on a
             // bare "row" name would find nothing.
-            XNamespace ns = (XNamespace)"#RowsetSchema";
+            XNamespace ns = "#RowsetSchema";
             // Run a LINQ Query against the XML results to get the desired response
 
             var query =
@@ -218,7 +218,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
             XElement result = response.Body.GetListItemsResult;
             GotDiscussionMessagesSavedState callBackInfo = (GotDiscussionMessagesSavedState)res.AsyncState;
 
-            XNamespace ns = (XNamespace)"#RowsetSchema";
+            XNamespace ns = "#RowsetSchema";
             // Run a LINQ Query against the XML results to get the desired response
             try
             {
@@ -232,8 +232,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                     from item in result.Descendants()
                     where item.Name == (ns + "row") && 
                           item.Attribute("ows_Threading").Value
-                          .ToString()
-                          .Substring(0,item.Attribute("ows_Threading").Value.ToString().Length - 10) == callBackInfo.thread
+                          .Substring(0,item.Attribute("ows_Threading").Value.Length - 10) == callBackInfo.thread
                     select new DiscussionMessage
                     {
                         // Title is left null for replies, since only headers carry a displayed
@@ -249,9 +248,6 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                         Thread = item.Attribute("ows_Threading").Value,
                         WebID = callBackInfo.webID
                     };
-
-                    var list = query.ToList();
-                    var oc = list.ToObservableCollection();
 
                 callBackInfo.dispatcher.BeginInvoke( () =>
                     {
@@ -286,22 +282,21 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
         /// </summary>
         /// <param name="children">For selecting the child messages of the parma: Thread</param> 
         /// <param name="threadID">Needed to identify discussionthreat items</param> 
-        /// <param name="iEnumerable">Hold the resultselection XML</param> 
+        /// <param name="resultElements">Hold the resultselection XML</param> 
         /// <param name="listName">Guid of the Sharepoint Discussionboard list</param> 
         /// <param name="webID">SiteID of the discussion board list; can be obtainded by hovering over the discussion board link</param> 
-        private void FillChildren(ObservableCollection<DiscussionMessage> children, string threadID, IEnumerable<XElement> iEnumerable, string listName, string webID)
+        private void FillChildren(ObservableCollection<DiscussionMessage> children, string threadID, IEnumerable<XElement> resultElements, string listName, string webID)
         {
             // This must be the same rowset namespace as in the callback, or no rows match and
             // recursion stops at once.
-            XNamespace ns = (XNamespace)"#RowsetSchema";
+            XNamespace ns = "#RowsetSchema";
 
             // Run a LINQ Query against the XML results to get the child result for a Message
             var query =
-                from item in iEnumerable
+                from item in resultElements
                 where item.Name == (ns + "row") &&
                                 item.Attribute("ows_Threading").Value
-                                    .ToString()
-                                    .Substring(0, item.Attribute("ows_Threading").Value.ToString().Length -10) == threadID
+                                    .Substring(0, item.Attribute("ows_Threading").Value.Length -10) == threadID
                 select new DiscussionMessage()
                 {
                     Author = new Person(item.Attribute("ows_Author").Value),
@@ -315,9 +310,6 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
                     Thread = item.Attribute("ows_Threading").Value,
                     WebID = webID
                 };
-
-            var list = query.ToList();
-            var oc = list.ToObservableCollection();
             // Each recursion level only matches threads exactly 10 characters longer than
             // threadID, so recursion depth is bounded by the longest Threading value divided by 10
             // and always ends. Every level rescans all rows, so the cost grows with rows times
@@ -326,7 +318,7 @@ namespace DORMERIA.Silverlight.Components.SPDiscussion
             {
                     children.Add(message);
                     //recursively add the replies of this message to the same collection too!
-                    this.FillChildren(children,message.Thread, iEnumerable, listName, webID);
+                    this.FillChildren(children,message.Thread, resultElements, listName, webID);
             }
         }
         

@@ -187,7 +187,7 @@ namespace DORMERIA.Silverlight.SPDiscussion.Web
                     string sHtml = "<table width='3400'><tr width='100%'><td width='50%'><div id=\"{0}\" style=\"width:auto; height:auto\"></div><script type=\"text/javascript\">createSL('{3}', null, null, '/_layouts/SilverlightDiscussion/DORMERIA.Silverlight.SPDiscussion.xap', 'listid={1},messagecontrolname={2}');</script></td><td  width='50%' valign='top'><div id=\"{4}\" style=\"width:auto; height:auto;\"></div></td></tr></table>";
                     string sHtmlData = string.Format(sHtml,
                         HttpUtility.HtmlEncode(this.SLControlName),
-                        JsEncode(listid.ToString()),
+                        JsEncode(listid),
                         JsEncode(this.MessageControlName),
                         JsEncode(this.SLControlName),
                         HttpUtility.HtmlEncode(this.MessageControlName));
